@@ -135,6 +135,7 @@ namespace Rust.Ai
                             if (member.Entity == null || member.Entity.enabled == false || member.Entity.IsDestroyed) continue;
 
                             squad.Members.Add(member);
+                            member.Squad = squad;
                         }
 
                         check.Members.Clear();
@@ -207,8 +208,7 @@ namespace Rust.Ai
                 {
                     if (member.Entity == null || member.Entity.enabled == false || member.Entity.IsDestroyed) continue;
 
-                    // There is no break after joining, so a member within range of several squads
-                    // is entered into each one, and member.Squad ends up as the last of them.
+                    // As in Add, a member joins the first squad within range only.
                     foreach (var squad in Squads)
                     {
                         Vector3 dist = (squad.Position - member.transform.position);
@@ -223,6 +223,7 @@ namespace Rust.Ai
                             // Members who joined are collected and removed after the loop, because
                             // SquadlessMembers cannot change while it is being enumerated.
                             enteredSquad.Add(member);
+                            break;
                         }
                     }
                 }

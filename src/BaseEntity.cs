@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BaseEntity : MonoBehaviour
+{
+    public bool IsDestroyed { get; private set; }
+
+    void OnDestroy()
+    {
+        IsDestroyed = true;
+    }
+}

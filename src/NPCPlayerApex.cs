@@ -1,0 +1,7 @@
+public class NPCPlayerApex : BaseEntity
+{
+    public enum EnemyRangeEnum
+    {
+        OutOfRange
+    }
+}
