@@ -9,12 +9,12 @@ namespace Facepunch
     {
         static class Store<T>
         {
-            public static readonly Stack<T> Free = new Stack<T>();
+            public static readonly Stack<T> Items = new Stack<T>();
         }
 
         public static T Get<T>() where T : class, new()
         {
-            return Store<T>.Free.Count > 0 ? Store<T>.Free.Pop() : new T();
+            return Store<T>.Items.Count > 0 ? Store<T>.Items.Pop() : new T();
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Facepunch
         /// </summary>
         public static void Free<T>(ref T obj) where T : class
         {
-            Store<T>.Free.Push(obj);
+            Store<T>.Items.Push(obj);
             obj = null;
         }
 
