@@ -72,11 +72,11 @@ namespace RustNative
         [UnmanagedCallersOnly]
         static void OnRenderEvent(int eventId)
         {
-            foreach (var request in pending.ToArray())
+            foreach (var request in pending)
             {
                 request.Status = request.work(request) ? Status.Succeeded : Status.Failed;
-                pending.Remove(request);
             }
+            pending.Clear();
         }
     }
 }
