@@ -43,6 +43,10 @@ public class BlockCompress : MonoBehaviour
         }
 
 
+        // Until a texture is assigned there is nothing to set up; OnGUI draws nothing for it either.
+        if (lena == null)
+            return;
+
         blockCompressMat = new Material(Shader.Find("Hidden/BlockCompress"));
         blockCompressMat.hideFlags = HideFlags.HideAndDontSave;
 
@@ -83,10 +87,13 @@ public class BlockCompress : MonoBehaviour
         if (sourceTex != null && destTex != null)
         {
 
-            // The results are raw block data and must not be converted to sRGB when written.
+            // The results are raw block data and must not be converted to sRGB when written. The
+            // camera's own setting is put back for its rendering afterwards.
+            bool sRGBWrite = GL.sRGBWrite;
             GL.sRGBWrite = false;
             Graphics.Blit(lena, sourceTex, blockCompressMat, 0);
             Graphics.Blit(lena, sourceTex2, blockCompressMat, 0);
+            GL.sRGBWrite = sRGBWrite;
         }
 
         // resolve results: 

@@ -21,8 +21,11 @@ public class BlockCompressTests : EngineTest
     public void FramesMakeDestTex2AsDxt5AndCarryOutBothRegionCopies()
     {
         var component = Enable();
+        GL.sRGBWrite = true;
 
         for (int frame = 0; frame < 3; frame++) Engine.Frame(1f / 60f);
+
+        Assert.True(GL.sRGBWrite);
 
         Assert.Equal(TextureFormat.DXT5, ((Texture2D)Field(component, "destTex2")).format);
         Assert.True(((GPU.CopyRegionRequest)Field(component, "copyRequestDest")).Succeeded);
@@ -43,5 +46,17 @@ public class BlockCompressTests : EngineTest
         Assert.Null(Field(component, "sourceTex"));
         Assert.Null(Field(component, "destTex"));
         Assert.Null(Field(component, "nativeDestTex2Request"));
+    }
+
+    [Fact]
+    public void WithoutATextureEnablingSetsNothingUpAndFramesDrawNothing()
+    {
+        var component = new GameObject("BlockCompress").AddComponent<BlockCompress>();
+
+        Engine.Frame(1f / 60f);
+
+        Assert.True(component.enabled);
+        Assert.Null(Field(component, "sourceTex"));
+        Assert.DoesNotContain("GUI.", Output.ToString());
     }
 }
